@@ -90,13 +90,14 @@ public static class Program
         var word = (line + " 0 0").Split(' ', StringSplitOptions.RemoveEmptyEntries);
         float.TryParse(word[1], out var x);
         float.TryParse(word[2], out var y);
-        Input.mousePosition = new Vector3(x, y, 0);
         switch (word[0])
         {
             case "Escape": Input.Key = KeyCode.Escape; break;
             case "F12": Input.Key = KeyCode.F12; break;
-            case "shoot": Input.Button = 0; break;
-            case "hook": Input.Button = 1; break;
+            case "shoot" or "hook":
+                Input.Button = word[0] == "hook" ? 1 : 0;
+                Input.mousePosition = new Vector3(x, y, 0);
+                break;
             case "wait": for (int i = 1; i < Math.Round(x / Time.deltaTime); i++) Engine.Frame(); break;
             default:
                 var panel = Buttons.Keys.FirstOrDefault(p => GameObject.Find(p) != null && Buttons[p].Contains(word[0]));
@@ -119,7 +120,7 @@ public static class Program
             + $" Scheme {PlayerPrefs.GetString("Scheme")} | music {music.clip?.name}, playing {music.isPlaying}, volume {music.volume:F2}";
         var hook = Object.FindObjectOfType<Hook>();
         var weapon = Object.FindObjectOfType<Weapon>();
-        var bullets = Object.FindObjectsOfType<Rigidbody2D>().Select(b => b.velocity).Skip(1).ToArray();
+        var bullets = Object.FindObjectsOfType<Rigidbody2D>().Where(b => !b.gameObject.CompareTag("Player")).Select(b => b.velocity).ToArray();
         return hook == null ? status : status + $" | velocity {hook.GetComponent<Rigidbody2D>().velocity}, grapple {hook.GrapplePoint}, rope {hook.GetComponent<LineRenderer>().enabled}"
             + $" | weapon {weapon.transform.position}, flipY {weapon.GetComponent<SpriteRenderer>().flipY} | cooldown {hook.GetComponent<Shoot>().Slider.value:F2}"
             + $" | bullets {bullets.Length}, last {bullets.LastOrDefault()} | background {Camera.main.backgroundColor}";
