@@ -34,7 +34,6 @@ public static class Program
     // Blank clips of a few seconds stand in for the music.
     static AudioClip[] Clips(string name, int count, int seconds) => Enumerable.Range(1, count).Select(i => AudioClip.Create(name + " " + i, seconds * 1000, 1, 1000, false)).ToArray();
 
-    // What both scenes have: a camera and a LevelTransition.
     static void Shared()
     {
         new GameObject("Camera", typeof(Camera), typeof(SetColour)).transform.position = new Vector3(0, 0, -10);
@@ -50,7 +49,7 @@ public static class Program
         var music = new GameObject("SongMaster", typeof(AudioSource), typeof(SongMaster)).GetComponent<SongMaster>();
         music.GetComponent<AudioSource>().loop = true;
         music.Parts = Clips("Part", 6, 4);
-        music.Transitions = Clips("Transition", 5, 2);
+        music.Transitions = Clips("Transition", 6, 2);
     }
 
     static void Level()
@@ -92,8 +91,7 @@ public static class Program
         float.TryParse(word[2], out var y);
         switch (word[0])
         {
-            case "Escape": Input.Key = KeyCode.Escape; break;
-            case "F12": Input.Key = KeyCode.F12; break;
+            case "Escape" or "F12": Input.Key = Enum.Parse<KeyCode>(word[0]); break;
             case "shoot" or "hook":
                 Input.Button = word[0] == "hook" ? 1 : 0;
                 Input.mousePosition = new Vector3(x, y, 0);

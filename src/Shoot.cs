@@ -54,6 +54,6 @@ public class Shoot : MonoBehaviour
         Slider.value = 0;
         CanShoot = false;
         yield return new WaitForSeconds(ShootInterval);
-        CanShoot = true;
+        CanShoot = !FindObjectOfType<PauseMenu>().Menu.activeSelf;
     }
 }

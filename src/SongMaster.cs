@@ -13,6 +13,7 @@ public class SongMaster : MonoBehaviour
     public AudioClip[] Parts;
     public AudioClip[] Transitions;
     int currentlyPlaying = 0;
+    int nextPart;
     bool queue;
     bool transition;
 
@@ -42,9 +43,9 @@ public class SongMaster : MonoBehaviour
         # region Normal
         int ID = scene.buildIndex;
 
-        // Build indices 1-3 select Parts[0], 4-6 Parts[1], and so on. Indices 19-21 clamp to
+        // Build indices 0-3 select Parts[0], 4-6 Parts[1], and so on. Indices 19-21 clamp to
         // Parts[5], and higher indices change nothing.
-        for (int i = 0; i <= 21; i += 3)
+        for (int i = 3; i <= 21; i += 3)
         {
             if (ID <= i)
             {
@@ -67,6 +68,7 @@ public class SongMaster : MonoBehaviour
                         // Queue transtion
                         audioSource.loop = false;
                         queue = true;
+                        nextPart = i / 3 - 1;
                     }
                     else
                     {
@@ -158,8 +160,8 @@ public class SongMaster : MonoBehaviour
             {
                 transition = false;
                 audioSource.loop = true;
-                audioSource.clip = Parts[currentlyPlaying + 1];
-                currentlyPlaying++;
+                audioSource.clip = Parts[nextPart];
+                currentlyPlaying = nextPart;
                 audioSource.Play();
             }
         }

@@ -98,10 +98,10 @@ public class GameTests
     public void MusicFadesInAndQueuesTheTransition()
     {
         Expect("SelectLevel|LoadLevel 3|wait 1", "music Part 1, playing True, volume 0.01");
-        Find<LevelTransition>().Load(4);
-        Expect("wait 1.02", "^scene 4, .* music Part 1, playing True", "wait 3", "music Transition 1, playing True");
-        Find<LevelTransition>().Load(7);
-        Expect("wait 1.02", "^scene 7, .* music Transition 1,", "wait 1", "music Part 2, playing True");
+        Find<LevelTransition>().Load(10);
+        Expect("wait 1.02", "^scene 10, .* music Part 1, playing True", "wait 3", "music Transition 1, playing True");
+        Find<LevelTransition>().Load(11);
+        Expect("wait 1.02", "^scene 11, .* music Transition 1,", "wait 1", "music Part 4, playing True");
         Assert.True(Find<AudioSource>().loop);
     }
 
