@@ -14,10 +14,10 @@ public class Weapon : MonoBehaviour
         transform.rotation *= new Quaternion(0, 0, -1, 0);
         // The weapon sits armLength units from the shoulder, toward the grapple point, with depth
         // ignored.
-        Vector3 camOffset = grapplePoint - shoulder.position;
-        camOffset.z = 0;
+        Vector3 grappleOffset = grapplePoint - shoulder.position;
+        grappleOffset.z = 0;
 
-        transform.position = shoulder.position + armLength * camOffset.normalized;
+        transform.position = shoulder.position + armLength * grappleOffset.normalized;
 
         // A quaternion z beyond ±0.7 means a rotation past about 90 degrees, so the sprite flips
         // vertically to stay upright.
