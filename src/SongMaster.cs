@@ -121,9 +121,9 @@ public class SongMaster : MonoBehaviour
             Debug.Log("Hey");
             var path = Application.persistentDataPath + directory;
 
-            if (!System.IO.Directory.Exists(path))
+            if (!Directory.Exists(path))
             {
-                System.IO.Directory.CreateDirectory(path);
+                Directory.CreateDirectory(path);
             }
 
             string time = DateTime.Now.ToString();
