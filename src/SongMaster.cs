@@ -64,7 +64,7 @@ public class SongMaster : MonoBehaviour
                     }
                     if (audioSource.isPlaying == true)
                     {
-                        // Queue transtion
+                        // Queue transition
                         audioSource.loop = false;
                         queue = true;
                         nextPart = i / 3 - 1;
@@ -105,10 +105,10 @@ public class SongMaster : MonoBehaviour
     #endregion
     IEnumerator E_FadeOutAudio(float FadeTime)
     {
-        float startVolumes = audioSource.volume;
+        float startVolume = audioSource.volume;
         while (audioSource.volume > 0)
         {
-            audioSource.volume -= startVolumes * Time.deltaTime / FadeTime;
+            audioSource.volume -= startVolume * Time.deltaTime / FadeTime;
             yield return null;
         }
     }
